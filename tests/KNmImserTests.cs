@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
-using KNmImserBD;
 using Xunit;
 
 namespace KNmImserBD.Tests
