@@ -50,9 +50,6 @@ namespace KNmImserBD
         private void InicializaServer()
         {
             Set_Appserver(g_valueA, g_valueB);
-            // ProgramLogin returns 0, not 1, on a communication or timeout failure, so a reconnect
-            // whose login cannot reach the server passes this check and the retry that follows
-            // fails on its own.
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             {
                 throw new COMException(g_Txterror);                
@@ -63,12 +60,14 @@ namespace KNmImserBD
         #region DLL
         /// <summary>
         /// Stores the endpoint values for later reconnects and opens a new channel. Any previous
-        /// channel is replaced without being closed.
+        /// channel is aborted first.
         /// </summary>
         public void Set_Appserver(string valueA, string valueB)
         {
             g_valueA = valueA;
             g_valueB = valueB;
+            if (com != null)
+                ((IClientChannel)com).Abort();
             com = new ServiceWrapper<ServiceReference.IKNmImserWCF>(valueA, valueB).Channel;
         }
         #endregion
@@ -79,7 +78,8 @@ namespace KNmImserBD
 
         #region "Midas"
         /// <summary>
-        /// Retries once after reconnecting on communication and timeout errors. The retry sits
+        /// Retries once after reconnecting on communication errors; a timeout reconnects and is
+        /// reported without a retry. The retry sits
         /// inside a catch block, so a second failure reaches the caller unwrapped as a WCF
         /// exception, not a COMException.
         /// </summary>
@@ -111,12 +111,9 @@ namespace KNmImserBD
             }
             catch (TimeoutException ex)
             {
+                // The server may already have applied the delta, so it is not sent again.
                 InicializaServer();
-                result = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (result == null)
-                    return DBNull.Value;
-                else
-                    return result;
+                throw new COMException(ex.GetType().FullName + Message);
             }
             catch (Exception ex)
             {
@@ -340,13 +337,13 @@ namespace KNmImserBD
             {
                 p_data_out = 0;
                 p_txtError = ex.Message;
-                return 0;
+                return 1;
             }
             catch (TimeoutException ex)
             {
                 p_data_out = 0;
                 p_txtError = ex.Message;
-                return 0;
+                return 1;
             }
             catch (Exception ex)
             {
@@ -516,8 +513,8 @@ namespace KNmImserBD
             }    
         }
         /// <summary>
-        /// Reconnects and retries once on communication or timeout errors. The retry is not
-        /// protected, so a second failure propagates unwrapped.
+        /// Reconnects and retries once on communication errors; a timeout reconnects and is reported
+        /// without a retry. The retry is not protected, so a second failure propagates unwrapped.
         /// </summary>
         public int EjecutarSQL(object pDataIN, out object pDataOUT, out string pStError)
         {
@@ -544,12 +541,9 @@ namespace KNmImserBD
             }
             catch (TimeoutException ex)
             {
+                // The server may already have run the statement, so it is not sent again.
                 InicializaServer();
-                object[] DataIN = (object[])pDataIN;
-                object[] DataOut;
-                int retorno = com.EjecutarSQL(DataIN, out DataOut, out pStError);
-                pDataOUT = DataOut;
-                return retorno;
+                throw new COMException(ex.GetType().FullName + "  " + Message);
             }
             catch (Exception ex)
             {
@@ -593,7 +587,7 @@ namespace KNmImserBD
         }
 
         /// <summary>
-        /// Same single reconnect-and-retry pattern as EjecutarSQL.
+        /// Reconnects and retries once on communication or timeout errors.
         /// </summary>
         public int Progreso(object pDataIn, out object pDataOut, out string pStError)
         {

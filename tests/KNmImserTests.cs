@@ -109,6 +109,11 @@ namespace KNmImserBD.Tests
             Login("ana");
             Assert.Equal(0, server.EjecutarSQL(new object[] { "SELECT 1" }, out dataOut, out error));
             Assert.Equal(new object[] { "SELECT 1" }, dataOut);
+            // Under Mono the first call after a restart times out: the statement is not sent again.
+            Restart();
+            Assert.Throws<COMException>(() => server.EjecutarSQL(new object[] { "DELETE" }, out dataOut, out error));
+            Assert.DoesNotContain("EjecutarSQL({DELETE})", printed.ToString());
+            Assert.Equal(0, server.EjecutarSQL(new object[] { "SELECT 2" }, out dataOut, out error));
         }
 
         [Fact]
@@ -132,6 +137,9 @@ namespace KNmImserBD.Tests
         {
             Login("ana");
             Assert.Equal(DBNull.Value, server.AS_ApplyUpdates("Apply", new byte[] { 1, 2 }, -1, out count, ref owner));
+            Assert.Equal(2, server.AS_GetParams("Apply", ref owner));
+            Restart();
+            Assert.Throws<COMException>(() => server.AS_ApplyUpdates("Apply", new byte[] { 1, 2, 3 }, -1, out count, ref owner));
             Assert.Equal(2, server.AS_GetParams("Apply", ref owner));
         }
 
@@ -230,8 +238,8 @@ namespace KNmImserBD.Tests
         {
             Login("ana");
             Restart();
-            Assert.Equal(0, server.EjecutarSQL(new object[] { "SELECT 1" }, out dataOut, out error));
-            Assert.Equal(new object[] { "SELECT 1" }, dataOut);
+            Assert.Equal(0, server.Progreso(new object[] { 50 }, out dataOut, out error));
+            Assert.Equal(new object[] { 50 }, dataOut);
             Assert.Equal(2, printed.ToString().Split(new[] { "ProgramLogin({ana})" }, StringSplitOptions.None).Length - 1);
         }
 
