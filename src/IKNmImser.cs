@@ -9,7 +9,7 @@ namespace KNmImserBD {
     /// </summary>
     [ComVisible(true), Guid("98A19ABE-5812-4695-AD49-1826090BDFF9")]
     public interface IKNmImser {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string host, string port);
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
         int Generic(object pDataIN, out object pDataOUT);
         DateTime BuscarFechaServidor();

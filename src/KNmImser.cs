@@ -29,8 +29,8 @@ namespace KNmImserBD
         private object g_data_in;
         private object g_data_out;
         private string g_Txterror;
-        private string g_valueA;
-        private string g_valueB;
+        private string g_host;
+        private string g_port;
         /// <summary>
         /// Shown to the user on timeouts in place of the WCF text. Several handlers prepend the
         /// exception type name to it.
@@ -49,7 +49,7 @@ namespace KNmImserBD
         /// </summary>
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_host, g_port);
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             {
                 throw new COMException(g_Txterror);                
@@ -62,13 +62,13 @@ namespace KNmImserBD
         /// Stores the endpoint values for later reconnects and opens a new channel. Any previous
         /// channel is aborted first.
         /// </summary>
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string host, string port)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_host = host;
+            g_port = port;
             if (com != null)
                 ((IClientChannel)com).Abort();
-            com = new ServiceWrapper<ServiceReference.IKNmImserWCF>(valueA, valueB).Channel;
+            com = new ServiceWrapper<ServiceReference.IKNmImserWCF>(host, port).Channel;
         }
         #endregion
 
