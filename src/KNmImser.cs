@@ -130,10 +130,10 @@ namespace KNmImserBD
         {
             if (CommandText == null)
                 CommandText = "";
-            if ((Params is DBNull))
+            if (Params is DBNull)
                 Params = "";
             object[] ParamsTMP;
-            if ((Params is object[]) && !(Params is DBNull))
+            if (Params is object[])
                 ParamsTMP = (object[])Params;
             else
             {
@@ -358,7 +358,7 @@ namespace KNmImserBD
         public int Generic(object pDataIN, out object pDataOUT)
         {
             object[] DataTmp;
-            if ((pDataIN is DBNull))
+            if (pDataIN is DBNull)
                 DataTmp = new object[1] { "" };
             else
                 DataTmp = (object[])pDataIN;         
@@ -468,8 +468,7 @@ namespace KNmImserBD
             try
             {
                 object[] DataIN = (object[])pDataIN;
-                int retorno = com.GenerarRMT(DataIN);
-                return retorno;
+                return com.GenerarRMT(DataIN);
             }
             catch (FaultException ex)
             {
