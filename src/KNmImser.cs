@@ -79,9 +79,8 @@ namespace KNmImserBD
         #region "Midas"
         /// <summary>
         /// Retries once after reconnecting on communication errors; a timeout reconnects and is
-        /// reported without a retry. The retry sits
-        /// inside a catch block, so a second failure reaches the caller unwrapped as a WCF
-        /// exception, not a COMException.
+        /// reported without a retry. The retry sits inside a catch block, so a second failure
+        /// reaches the caller unwrapped as a WCF exception, not a COMException.
         /// </summary>
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
